@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static string _nextScene;
 
         /// <summary>今のフレーム番号</summary>
-        internal static int FrameCount;
+        internal static int _frameCount;
 
         /// <summary>今のシーンの名前</summary>
         public static string SceneName { get; private set; }
@@ -43,7 +43,7 @@ namespace UnityEngine
         // 1 フレーム: FixedUpdate、Update、コルーチン、そして頼まれたシーンの読み込み
         public static void Frame()
         {
-            FrameCount++;
+            _frameCount++;
             foreach (MonoBehaviour behaviour in Behaviours())
             {
                 behaviour.Call("FixedUpdate");

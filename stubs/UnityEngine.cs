@@ -299,13 +299,13 @@ namespace UnityEngine
                 return;
             }
             int wait = routine.Current is WaitForSeconds w ? (int)MathF.Round(w._seconds * 60) : 1;
-            _routines[routine] = Engine.FrameCount + Math.Max(wait, 1);
+            _routines[routine] = Engine._frameCount + Math.Max(wait, 1);
         }
 
         // このフレームで待ちの終わったコルーチンを進める
         internal void StepCoroutines()
         {
-            foreach (IEnumerator routine in _routines.Where(r => r.Value <= Engine.FrameCount).Select(r => r.Key).ToList())
+            foreach (IEnumerator routine in _routines.Where(r => r.Value <= Engine._frameCount).Select(r => r.Key).ToList())
             {
                 Step(routine);
             }
